@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Controls
+{
+    /// <summary>
+    /// Which device is giving input.
+    /// </summary>
+    public enum InputMode
+    {
+        Keyboard, Gamepad
+    }
+}
