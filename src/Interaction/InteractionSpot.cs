@@ -78,12 +78,11 @@ namespace Assets.Scripts.Interaction
                 allowTrigger = false;
             }
             
-            if (allowTrigger) {
-                Trigger();
-                    
+            if (!allowTrigger) {
+                return;
             }
+            Trigger();
             
-            // Flag sets and unsets are applied even when the conditions blocked Trigger.
             if (sets != null) {
                 foreach (string s in sets) {
                     GameApplication.flags.set(s);
