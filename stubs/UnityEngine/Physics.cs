@@ -175,8 +175,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Gravity, friction while resting, then the move; a body that falls onto a solid collider
-        /// without a body, which it was above before the move, is set on top of it.
+        /// Gravity, friction while resting, then the move; a body whose centre falls onto a solid
+        /// collider without a body, which it was above before the move, is set on top of it.
         /// </summary>
         static void move( Rigidbody2D body, List<Collider2D> all )
         {
@@ -191,10 +191,11 @@ namespace UnityEngine
                 return;
 
             (Vector2 min, Vector2 max) b = own.bounds;
+            float center = ( b.min.x + b.max.x ) / 2;
             float top = float.MinValue;
             foreach ( Collider2D c in all ) {
                 (Vector2 min, Vector2 max) g = c.bounds;
-                if ( !c.isTrigger && c.rigidbody2D == null && g.min.x < b.max.x && g.max.x > b.min.x &&
+                if ( !c.isTrigger && c.rigidbody2D == null && g.min.x <= center && center <= g.max.x &&
                         g.max.y <= before + epsilon && g.max.y >= b.min.y )
                     top = Math.Max( top, g.max.y );
             }
