@@ -67,7 +67,7 @@ public static class Program
         player.active1 = player.active2 = Resources.Load<AudioClip>( "Audio/sound/active" );
         player.idle1 = player.idle2 = player.idle3 = Resources.Load<AudioClip>( "Audio/sound/idle" );
         child( go, "groundTest", -0.7f );
-        child( go, "headTest", 0.7f );
+        child( go, "headTest", 0.6f );
         child( go, "label", 0.8f ).AddComponent<Label>();
         return player;
     }
