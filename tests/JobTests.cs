@@ -170,6 +170,15 @@ public class JobTests : GameTest
         Run( "x100" );
         Assert.Null( bob.text );
         Assert.True( System<InputManager>().inputEnabled );
+
+        // Lines of no character, or of one hidden in another level, are skipped, and the end
+        // still frees movement.
+        File.WriteAllText( Path.Combine( AppContext.BaseDirectory, "Resources", "Dialogs", "stranger.json" ), @"{""dialog"": [{""Nobody"": ""Who?""}, {""Bob"": ""Hello?""}]}" );
+        GameObject.Find( "intro" ).GetComponent<Dialog>().dialog = "stranger";
+        Character( "Bob" ).gameObject.SetActive( false );
+        Run( "Fire1" );
+        Run( "x5" );
+        Assert.True( System<InputManager>().inputEnabled );
     }
 
     [Fact]

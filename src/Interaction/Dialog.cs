@@ -62,9 +62,13 @@ namespace Assets.Scripts.Interaction
                 JSON node = nodes.Dequeue();
                 string character = node.fields.Keys.First();
                 string text = node.ToString(character);
-                Player player = _inputManager.players.FirstOrDefault((Player p) => { return p.name.ToLower() == character.ToLower(); });
-                // An unknown speaker leaves input locked and re-checks the next node next frame.
-                if (player == null) { return; }
+                Player player = _inputManager.players.FirstOrDefault((Player p) => { return p.gameObject.activeSelf && p.name.ToLower() == character.ToLower(); });
+                // The line of an unknown speaker, or of one hidden in another level, is skipped:
+                // the next node is checked next frame, and input is freed if it was the last.
+                if (player == null) {
+                    if (nodes.Count <= 0) { _inputManager.inputEnabled = true; }
+                    return;
+                }
                 _currentLabel = player.GetComponentInChildren<Label>();
                 _currentLabel.text = text;
                 _running = true;
