@@ -34,6 +34,9 @@ public class RuleTests : GameTest
         Assert.Equal( Vector2.one, objects[0].size );
         PolygonCollider2D polygon = (PolygonCollider2D)objects[0].createCollider( new GameObject( "shape" ) );
         Assert.Equal( new Vector2( 32, -64 ), polygon.points[1] );
+        // Unity scales a circle by its larger axis only, so an ellipse needs points on radius 0.5.
+        PolygonCollider2D ellipse = (PolygonCollider2D)objects[2].createCollider( new GameObject( "ellipse" ) );
+        Assert.All( ellipse.points, p => Assert.Equal( 0.5f, p.magnitude, 3 ) );
     }
 
     [Fact]

@@ -156,11 +156,16 @@ namespace Assets.Scripts.World
         
         public override Collider2D createCollider( GameObject go )
         {
-            CircleCollider2D col = go.AddComponent<CircleCollider2D>();
-            // Radius 0.5 fills the unit square, so scaling gives an ellipse of the map width and
-            // height.
-            col.radius = 0.5f;
-            col.center = Vector2.zero;
+            // A circle collider scales by the larger axis only, so the ellipse is a polygon of points
+            // on radius 0.5; scaling gives it the map width and height.
+            PolygonCollider2D col = go.AddComponent<PolygonCollider2D>();
+            Vector2[] points = new Vector2[16];
+            for ( int i = 0; i < points.Length; i++ )
+            {
+                float angle = i * 2 * Mathf.PI / points.Length;
+                points[i] = new Vector2( Mathf.Cos( angle ), Mathf.Sin( angle ) ) * 0.5f;
+            }
+            col.points = points;
             return col;
         }
     }

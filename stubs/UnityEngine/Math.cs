@@ -89,6 +89,10 @@ namespace UnityEngine
 
     public static class Mathf
     {
+        public const float PI = (float)Math.PI;
+
+        public static float Cos( float f ) { return (float)Math.Cos( f ); }
+        public static float Sin( float f ) { return (float)Math.Sin( f ); }
         public static int FloorToInt( float f ) { return (int)Math.Floor( f ); }
         public static float Round( float f ) { return (float)Math.Round( f ); }
     }

@@ -65,17 +65,6 @@ namespace UnityEngine
         }
     }
 
-    public class CircleCollider2D : Collider2D
-    {
-        public Vector2 center;
-        public float radius = 0.5f;
-
-        internal override IEnumerable<Vector2> shape
-        {
-            get { return new[] { center - Vector2.one * radius, center + Vector2.one * radius }; }
-        }
-    }
-
     public class PolygonCollider2D : Collider2D
     {
         public Vector2[] points;
