@@ -53,9 +53,8 @@ public class PixelCamera : MonoBehaviour
 			if(floorRatio < 1)
 				floorRatio = 1;
 			
-			// Integer division runs first: with height 1080, scale 3 and 32 PPU this is 1080/2/3 =
-			// 180, then 180/32 = 5.625.
-			float expectedSize = Screen.height / 2 / floorRatio / pixelsPerUnit;
+			// With height 1080, scale 3 and 32 PPU this is 1080/2/3 = 180, then 180/32 = 5.625.
+			float expectedSize = (float)Screen.height / 2 / floorRatio / pixelsPerUnit;
 			
 			_camera.orthographicSize = expectedSize;
 			_pixelLockedPPU = floorRatio * pixelsPerUnit; 
@@ -66,7 +65,7 @@ public class PixelCamera : MonoBehaviour
 
 	public void Update()
 	{
-	    if (_winSize.x != Screen.width || _winSize.y != Screen.height) {
+	    if (_camera && (_winSize.x != Screen.width || _winSize.y != Screen.height)) {
 		    ResizeCamToTargetSize();
 		}
 		
