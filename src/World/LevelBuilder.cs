@@ -159,7 +159,7 @@ namespace Assets.Scripts.World
                             bc.center = new Vector2( bc.size.x / 2, -bc.size.y / 2 );
                         }
                         
-                        go.name = o.name;
+                        go.name = name;
                         // Tagged "Player" so PassableCollider lets these boxes drop through
                         // passable platforms too.
                         go.tag = "Player";
