@@ -34,16 +34,16 @@ public class PixelCamera : MonoBehaviour
 		// Recomputes only when the resolution differs from the one last applied.
 		if(_currentScreenWidth != Screen.width || _currentScreenHeight != Screen.height)
 		{
-			float heightRatio = (float)Screen.width / targetViewportSizeInPixels.x;
-			float widthRatio = (float)Screen.height / targetViewportSizeInPixels.y;
+			float widthRatio = Screen.width / targetViewportSizeInPixels.x;
+			float heightRatio = Screen.height / targetViewportSizeInPixels.y;
 			float ratio = 0.0f;
 			
 			// The smaller of the two ratios is used so the whole target viewport fits, e.g.
 			// 1920x1080 against 480x320 gives min(4, 3.375) = 3.
-			if(heightRatio > widthRatio) {
-				ratio = widthRatio;
-			} else {
+			if(widthRatio > heightRatio) {
 				ratio = heightRatio;
+			} else {
+				ratio = widthRatio;
 			}
 			
 			int floorRatio = Mathf.FloorToInt(ratio);
@@ -74,10 +74,10 @@ public class PixelCamera : MonoBehaviour
 			var origPto = new Vector2(followTarget.transform.position.x, followTarget.transform.position.y);
 
 			// Rounds to the nearest on-screen pixel, e.g. x 1.01 at 96 locked PPU gives 97/96.
-			float y = Mathf.Round(_pixelLockedPPU * origPto.x);
-			float z = Mathf.Round(_pixelLockedPPU * origPto.y);
+			float x = Mathf.Round(_pixelLockedPPU * origPto.x);
+			float y = Mathf.Round(_pixelLockedPPU * origPto.y);
 			
-			_camera.transform.position = new Vector3((y / _pixelLockedPPU), (z / _pixelLockedPPU), _camera.transform.position.z);
+			_camera.transform.position = new Vector3((x / _pixelLockedPPU), (y / _pixelLockedPPU), _camera.transform.position.z);
 		}
 	} // End: Update
 }
