@@ -227,7 +227,7 @@ namespace Assets.Scripts.Controls
             // Spawns at the first door in the new level whose Target is the level just left;
             // otherwise the position is kept.
             foreach (Door d in _levelBuilder.gameObject.GetComponentsInChildren<Door>()) {
-                if (d.Target == lastLevel  && lastLevel == lastLevel) {
+                if (d.Target == lastLevel) {
                     transform.position = d.transform.position;
                     break;
                 }
