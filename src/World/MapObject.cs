@@ -81,14 +81,6 @@ namespace Assets.Scripts.World
             for ( int i = 0; i < array.Length; i++ )
             {
                 JSON jo = array[i];
-                
-                Dictionary<string, string> dict = new Dictionary<string, string>();
-				foreach ( KeyValuePair<string, object> kvp in jo.ToJSON("properties").fields )
-				{
-					// Properties are copied into this dictionary, but the objects below are built
-					// from the raw properties JSON instead.
-					dict.Add( kvp.Key, kvp.Value.ToString() );
-				}
 
                 if ( jo.fields.ContainsKey( "polygon" ) )
                 {
