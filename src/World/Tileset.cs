@@ -37,8 +37,7 @@ namespace Assets.Scripts.World
             List<Tileset> tilesets = new List<Tileset>();
             for ( int i = 0; i < array.Length; i++ )
             {
-                JSON jo = array[i];
-                tilesets.Add( (Tileset)jo );
+                tilesets.Add( (Tileset)array[i] );
             }
             return tilesets.ToArray();
         }
