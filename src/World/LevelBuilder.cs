@@ -247,7 +247,7 @@ namespace Assets.Scripts.World
             }
             else if ( o.properties.has( "text" ) )
             {
-                Assets.Scripts.Interaction.Text text = objectGO.AddComponent<Assets.Scripts.Interaction.Text>();
+                Text text = objectGO.AddComponent<Text>();
                 text.character = o.properties.get("character");
                 text.text = o.properties.get( "text" );
                 interact = text;
