@@ -9,12 +9,12 @@ using Assets.Scripts.World;
 using Xunit;
 
 /// <summary>
-/// One test a job of shared/DESIGN.md, played from example/'s scene.
+/// One test a job, played from example/'s scene.
 /// </summary>
 public class JobTests : GameTest
 {
     [Fact]
-    public void J1_TitleMenuMovesTheCursorShowsTheCreditsAndQuits()
+    public void TitleMenuMovesTheCursorShowsTheCreditsAndQuits()
     {
         Run( "" );
         Assert.Contains( "[screen] title (0, 0, 800, 600), cursor (340, 408, 25, 25)", console.ToString() );
@@ -33,7 +33,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J2_StartLevelIsBuiltUnderLevelAndClearedAgain()
+    public void StartLevelIsBuiltUnderLevelAndClearedAgain()
     {
         Play();
         Assert.Equal( GameState.Playing, System<GameApplication>().state );
@@ -57,7 +57,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J3_WalkingJumpingStairsAndIdleSounds()
+    public void WalkingJumpingStairsAndIdleSounds()
     {
         Play();
         Run( "x2000" );
@@ -81,7 +81,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J4_NextCharacterSwitchesUnfreezesAndLoadsItsLevel()
+    public void NextCharacterSwitchesUnfreezesAndLoadsItsLevel()
     {
         Play();
         string switched = null;
@@ -105,7 +105,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J5_CameraFollowsWithinItsDragAndStaysInTheLevel()
+    public void CameraFollowsWithinItsDragAndStaysInTheLevel()
     {
         Play();
         Transform camera = GameObject.Find( "Main Camera" ).transform;
@@ -120,7 +120,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J6_PixelCameraScalesToWholePixelsAndSnaps()
+    public void PixelCameraScalesToWholePixelsAndSnaps()
     {
         Screen.width = 1920;
         Screen.height = 1080;
@@ -137,7 +137,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J7_DoorTakesTheCharacterToTheTargetLevel()
+    public void DoorTakesTheCharacterToTheTargetLevel()
     {
         Play();
         WalkTo( 17.2f );
@@ -152,7 +152,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J8_DialogShowsEachLineForTwoSecondsWithMovementLocked()
+    public void DialogShowsEachLineForTwoSecondsWithMovementLocked()
     {
         Play();
         WalkTo( 7 );
@@ -182,7 +182,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J9_TextShowsOverItsCharacterForThreeSeconds()
+    public void TextShowsOverItsCharacterForThreeSeconds()
     {
         Play();
         WalkTo( 13.8f );
@@ -195,7 +195,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J10_SpotsPromptFireOnTheirRulesAndSetAndUnsetFlags()
+    public void SpotsPromptFireOnTheirRulesAndSetAndUnsetFlags()
     {
         Play();
         WalkTo( 3.5f );
@@ -217,7 +217,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J11_LayerFlagHidesItsLayerOnRedraw()
+    public void LayerFlagHidesItsLayerOnRedraw()
     {
         Play();
         Assert.NotNull( GameObject.Find( "wall" ) );
@@ -230,7 +230,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J12_PassablePlatformLetsThroughFromBelowAndWhenDroppingDown()
+    public void PassablePlatformLetsThroughFromBelowAndWhenDroppingDown()
     {
         Play();
         Collider2D platform = GameObject.Find( "platform" ).GetComponent<Collider2D>();
@@ -249,7 +249,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J13_ItemsAreDrawnCollectedAndStayGone()
+    public void ItemsAreDrawnCollectedAndStayGone()
     {
         Play();
         ItemManager items = System<ItemManager>();
@@ -265,7 +265,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J14_AudioPlaysMusicOnceAndSoundsByName()
+    public void AudioPlaysMusicOnceAndSoundsByName()
     {
         Run( "" );
         AudioManager audio = System<AudioManager>();
@@ -281,7 +281,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J15_CharacterLayerShowsOnlyForItsCharacter()
+    public void CharacterLayerShowsOnlyForItsCharacter()
     {
         Play();
         Assert.NotNull( GameObject.Find( "anna_only" ) );
